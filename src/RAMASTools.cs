@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Runtime.InteropServices;
 
 /// <summary>
@@ -75,7 +76,7 @@ internal static class RAMASTools
 
 		foreach (string SingleItem in Local.Split(new char[] { ',' }))
 		{
-			double X = Convert.ToDouble(SingleItem);
+			double X = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
 			Collection.Add(X);
 		}
 		return Collection;
@@ -87,11 +88,11 @@ internal static class RAMASTools
 		string Local = Marshal.PtrToStringAnsi(Result);
 		ArrayList Collection = new ArrayList();
 
-		// Same parsing rules as GetCentroidX: comma-separated, parsed with the current culture,
+		// Same parsing rules as GetCentroidX: comma-separated, parsed with the invariant culture,
 		// and one value per centroid year.
 		foreach (string SingleItem in Local.Split(new char[] { ',' }))
 		{
-			double Y = Convert.ToDouble(SingleItem);
+			double Y = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
 			Collection.Add(Y);
 		}
 		return Collection;
@@ -137,7 +138,7 @@ internal static class RAMASTools
 		foreach (string SingleItem in Local.Split(new char[] { ',' }))
 		{
 			// One area per item, in the order the DLL returns them.
-			double Area = Convert.ToDouble(SingleItem);
+			double Area = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
 			Collection.Add(Area);
 		}
 		return Collection;
@@ -154,7 +155,7 @@ internal static class RAMASTools
 		{
 			// Each item is a patch size stored as a double, in the same order as the names from
 			// GetPatchNames.
-			double Area = Convert.ToDouble(SingleItem);
+			double Area = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
 			Collection.Add(Area);
 		}
 		return Collection;
