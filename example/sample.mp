@@ -1,8 +1,8 @@
 Metapopulation input file (5.0)
-Sample metapopulation: four patches, six time steps
-Made for the RAMASTools tests and example.
-Abundances move from the west patches to the east ones,
-with every patch empty in the fourth time step.
+Sample
+Made for the tests and example
+Abundances move east
+None in the fourth step
 
 6
 10
@@ -11,22 +11,22 @@ FALSE
 0
 0
 0
-Ceiling
-0
-1
-FALSE
-FALSE
-FALSE
-0
-0
 0
 0
 1
+0
+0
+0
+0
+0
+0
+0
 1
 1
-FALSE
-FALSE
-Lognormal
+1
+0
+0
+0
 0
 0
 0

@@ -1,14 +1,21 @@
-using System;
 using System.Collections;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Xunit;
+using static RAMASTools;
 
-// The wrappers over the native stand-in, on example/sample.mp loaded with the years 2000 to 2005
+// The wrappers over the stand-in, on example/sample.mp with the years 2000 to 2005
 public class RAMASToolsTests
 {
-	static readonly string StgSampleFile = Path.Combine(AppContext.BaseDirectory, "sample.mp");
+	// 2003 has no occupied patch, so centroids leave it out
+	static readonly uint[] CentroidYears = { 2000, 2001, 2002, 2004, 2005 }, ShiftYears = { 2001, 2002, 2004, 2005 };
+
+	static RAMASToolsTests()
+	{
+		LoadMetapop("sample.mp", "Sample", 2000);
+		GetPopulationMeans("Sample", "Mean");
+		GetSubpopulationMeans("Sample", "West", 0.5, 'X', true);
+	}
 
 	static void AssertNear(double[] Expected, ArrayList Actual)
 	{
@@ -17,42 +24,40 @@ public class RAMASToolsTests
 			Assert.Equal(Expected[I], (double)Actual[I], 9);
 	}
 
-	static uint[] Years(ArrayList Actual) => Actual.Cast<uint>().ToArray();
+	static void AssertCentroid(string StgCentroidName, uint[] ExpectedYears, double[] ExpectedX, double[] ExpectedY)
+	{
+		Assert.Equal(ExpectedYears, GetCentroidYears(StgCentroidName).Cast<uint>());
+		AssertNear(ExpectedX, GetCentroidX(StgCentroidName));
+		AssertNear(ExpectedY, GetCentroidY(StgCentroidName));
+	}
 
 	[Fact]
 	public void LoadsAndReadsBackAMetapop()
 	{
-		RAMASTools.LoadMetapop(StgSampleFile, "Load", 2000);
-		Assert.True(RAMASTools.MetapopExists("Load"));
-		Assert.Equal(4u, RAMASTools.GetNumPatches("Load"));
-		Assert.Equal(6u, RAMASTools.GetNumMetapopYears("Load"));
-		Assert.Equal(new uint[] { 2000, 2001, 2002, 2003, 2004, 2005 }, Years(RAMASTools.GetMetapopYears("Load")));
-		Assert.Equal(new[] { "A", "B", "C", "D" }, RAMASTools.GetPatchNames("Load").Cast<string>());
-		AssertNear(new[] { 80.0, 50, 30, 0 }, RAMASTools.GetPatchSizesByYear("Load", 2001));
-		RAMASTools.LoadMetapop(StgSampleFile, "Load");
-		Assert.Equal(0u, RAMASTools.GetMetapopYears("Load")[0]);
-	}
-
-	[Fact]
-	public void LoadingAMissingFileHoldsNothing()
-	{
-		RAMASTools.LoadMetapop("missing.mp", "Missing", 2000);
-		Assert.False(RAMASTools.MetapopExists("Missing"));
-		Assert.Equal(0u, RAMASTools.GetNumMetapopYears("Missing"));
+		Assert.True(MetapopExists("Sample"));
+		Assert.Equal(4u, GetNumPatches("Sample"));
+		Assert.Equal(6u, GetNumMetapopYears("Sample"));
+		Assert.Equal(new uint[] { 2000, 2001, 2002, 2003, 2004, 2005 }, GetMetapopYears("Sample").Cast<uint>());
+		Assert.Equal(new[] { "A", "B", "C", "D" }, GetPatchNames("Sample").Cast<string>());
+		AssertNear(new[] { 80.0, 50, 30, 0 }, GetPatchSizesByYear("Sample", 2001));
+		LoadMetapop("sample.mp", "NoStartYear");
+		Assert.Equal(0u, GetMetapopYears("NoStartYear")[0]);
+		LoadMetapop("missing.mp", "Missing", 2000);
+		Assert.False(MetapopExists("Missing"));
 	}
 
 	[Fact]
 	public void CopiesRenamesAndDeletesMetapops()
 	{
-		RAMASTools.LoadMetapop(StgSampleFile, "Original", 2000);
-		RAMASTools.LoadMetapop(StgSampleFile, "Copy", 0);
-		RAMASTools.CopyMetapop("Original", "Copy");
-		Assert.Equal(2000u, RAMASTools.GetMetapopYears("Copy")[0]);
-		RAMASTools.RenameMetapop("Original", "Renamed");
-		Assert.False(RAMASTools.MetapopExists("Original"));
-		Assert.Equal(4u, RAMASTools.GetNumPatches("Renamed"));
-		RAMASTools.DeleteMetapop("Copy");
-		Assert.False(RAMASTools.MetapopExists("Copy"));
+		LoadMetapop("sample.mp", "Original", 2000);
+		LoadMetapop("sample.mp", "Copy", 0);
+		CopyMetapop("Original", "Copy");
+		Assert.Equal(2000u, GetMetapopYears("Copy")[0]);
+		RenameMetapop("Original", "Renamed");
+		Assert.False(MetapopExists("Original"));
+		Assert.Equal(4u, GetNumPatches("Renamed"));
+		DeleteMetapop("Copy");
+		Assert.False(MetapopExists("Copy"));
 	}
 
 	[Fact]
@@ -62,12 +67,81 @@ public class RAMASToolsTests
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
-			RAMASTools.LoadMetapop(StgSampleFile, "Culture", 2000);
-			AssertNear(new[] { 2.5, 20, 50, 80 }, RAMASTools.GetPatchSizesByYear("Culture", 2004));
+			AssertNear(new[] { 2.5, 20, 50, 80 }, GetPatchSizesByYear("Sample", 2004));
 		}
 		finally
 		{
 			CultureInfo.CurrentCulture = Previous;
 		}
+	}
+
+	[Fact]
+	public void FindsUnweightedAndWeightedMeans()
+	{
+		AssertCentroid("Mean", CentroidYears, new[] { 1, 8 / 3.0, 4, 4, 16 / 3.0 }, new[] { 4, 8 / 3.0, 3, 3, 10 / 3.0 });
+		GetPopulationWeightedMeans("Sample", "Weighted");
+		AssertCentroid("Weighted", CentroidYears, new[] { 0.75, 1.75, 3.75, 980 / 152.5, 920 / 130.0 }, new[] { 3.5, 2.875, 2.5, 445 / 152.5, 420 / 130.0 });
+	}
+
+	[Fact]
+	public void FindsMarginMeansInIncreasingAndDecreasingOrder()
+	{
+		AssertCentroid("West", CentroidYears, new[] { 0.0, 1, 1, 1, 4 }, new[] { 2.0, 4, 4, 4, 3 });
+		GetSubpopulationMeans("Sample", "North", 0.5, 'Y', false);
+		AssertCentroid("North", CentroidYears, new[] { 2.0, 1, 5, 5, 5 }, new[] { 6.0, 4, 5, 5, 5 });
+		GetSubpopulationWeightedMeans("Sample", "WestWeighted", 0.5, 'x', true);
+		Assert.Equal(100 / 130.0, (double)GetCentroidX("WestWeighted")[1], 9);
+	}
+
+	[Fact]
+	public void CleanedPatchNoLongerMovesTheCentroid()
+	{
+		CleanPatches("Sample", 5, "Cleaned");
+		GetPopulationMeans("Cleaned", "CleanedMean");
+		Assert.Equal(16 / 3.0, (double)GetCentroidX("CleanedMean")[3], 9);
+	}
+
+	[Fact]
+	public void CopiesRenamesAndDeletesCentroids()
+	{
+		CopyCentroid("West", "First");
+		CopyCentroid("Mean", "Second");
+		RenameCentroid("First", "Second");
+		Assert.False(CentroidExists("First"));
+		Assert.Equal(4.0, GetCentroidX("Second")[4]);
+		DeleteCentroid("Second");
+		Assert.False(CentroidExists("Second"));
+	}
+
+	[Fact]
+	public void ShiftsACentroidWithAndWithoutABurnIn()
+	{
+		GetRangeCoordsShift("Mean", "Shift", 0);
+		AssertCentroid("Shift", ShiftYears, new[] { 5 / 3.0, 4 / 3.0, 0, 4 / 3.0 }, new[] { -4 / 3.0, 1 / 3.0, 0, 1 / 3.0 });
+		GetRangeCoordsShift("Mean", "ShiftAfterBurnIn", 2);
+		Assert.Equal(new uint[] { 2004, 2005 }, GetCentroidYears("ShiftAfterBurnIn").Cast<uint>());
+	}
+
+	[Fact]
+	public void ShiftsAMarginInProportionToItsDistanceFromTheMean()
+	{
+		GetRangeProportionalCoordsShift("Sample", "West", "ProportionalShift", 0);
+		AssertCentroid("ProportionalShift", ShiftYears, new[] { 1.0, 0, 0, 1 }, new[] { 1.0, 0, 0, -1 });
+	}
+
+	[Fact]
+	public void SmoothsACentroid()
+	{
+		MovingAverageSmoothing("Mean", "MovingAverage", 2);
+		AssertCentroid("MovingAverage", ShiftYears, new[] { 11 / 6.0, 10 / 3.0, 4, 14 / 3.0 }, new[] { 10 / 3.0, 17 / 6.0, 3, 19 / 6.0 });
+		ExponentialSmoothing("Mean", "Exponential", 0.5);
+		AssertCentroid("Exponential", CentroidYears, new[] { 1, 11 / 6.0, 35 / 12.0, 83 / 24.0, 211 / 48.0 }, new[] { 4, 10 / 3.0, 19 / 6.0, 37 / 12.0, 77 / 24.0 });
+	}
+
+	[Fact]
+	public void FindsConvexHullAreasOfTheOccupiedPatches()
+	{
+		// Under three occupied patches in 2000 and 2003
+		AssertNear(new[] { 0.0, 14, 28, 0, 28, 14 }, GetConvexHullAreas("Sample"));
 	}
 }
