@@ -124,7 +124,7 @@ static void StoreMeans(const char* StgMetapopName, const char* StgCentroidName, 
 		Centroids[StgCentroidName] = Means(*Source, BlnWeighted, DblThreshold, ChrXorY, BlnIncreasing);
 }
 
-// Each change after the burn-in; with a metapopulation, over the last entry's distance from the mean
+// Each change after the burn-in; with a metapopulation, over the previous entry's distance from the mean
 static void Shift(const char* StgMetapopName, const char* StgSourceCentroidName, const char* StgDestinationName, unsigned LngBurnIn)
 {
 	Centroid* Source = Find(Centroids, StgSourceCentroidName);
