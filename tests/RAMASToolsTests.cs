@@ -61,13 +61,14 @@ public class RAMASToolsTests
 	}
 
 	[Fact]
-	public void ReadsSizesTheSameUnderADecimalCommaCulture()
+	public void ReadsNumbersTheSameUnderADecimalCommaCulture()
 	{
 		CultureInfo Previous = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
 			AssertNear(new[] { 2.5, 20, 50, 80 }, GetPatchSizesByYear("Sample", 2004));
+			Assert.Equal(8 / 3.0, (double)GetCentroidX("Mean")[1], 9);
 		}
 		finally
 		{
