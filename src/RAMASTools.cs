@@ -155,8 +155,8 @@ internal static class RAMASTools
 		{
 			// Each item is a patch size stored as a double, in the same order as the names from
 			// GetPatchNames.
-			double Area = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
-			Collection.Add(Area);
+			double Size = Convert.ToDouble(SingleItem, CultureInfo.InvariantCulture);
+			Collection.Add(Size);
 		}
 		return Collection;
 	}
